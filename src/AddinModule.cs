@@ -150,13 +150,14 @@ namespace jalmeto
                     else
                     {
                         // Clean up if we are not using it.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(selectedObject);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(selectedObject))
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(selectedObject);
                     }
                 }
             }
             finally
             {
-                if (selection != null)
+                if (selection != null && System.Runtime.InteropServices.Marshal.IsComObject(selection))
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(selection);
                 }
@@ -183,7 +184,7 @@ namespace jalmeto
 
             finally
             {
-                if (explorers != null)
+                if (explorers != null && System.Runtime.InteropServices.Marshal.IsComObject(explorers))
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(explorers);
                 }
@@ -202,6 +203,43 @@ namespace jalmeto
             }
 
 
+        }
+        /// <summary>
+        /// Keeps the session, follows the folder property pages it adds, and starts the offline
+        /// engine for the default store, with SMAPI warnings off during the call.
+        /// </summary>
+        private void adxOutlookEvents_MAPILogonComplete(object sender, EventArgs e)
+        {
+            m_oNS = this.OutlookApp.Session;
+            m_oNS.OptionsPagesAdd += new NameSpaceEvents_OptionsPagesAddEventHandler(oNS_OptionsPagesAdd);
+            DisableSMAPISecurityWarnings();
+            try
+            {
+                MapiUtil.InitializeOffline(m_oNS.DefaultStore.StoreID);
+            }
+            finally
+            {
+                EnableSMAPISecurityWarnings();
+            }
+        }
+        /// <summary>
+        /// Synchronises the new current folder on folderSelectThread; a thread still running for
+        /// the previous folder is cancelled and joined first.
+        /// </summary>
+        private void adxOutlookEvents_ExplorerFolderSwitch(object sender, object explorer)
+        {
+            this.explorer = explorer;
+            MAPIFolder folder = ((_Explorer)explorer).CurrentFolder;
+            string storeID = folder.StoreID;
+            string entryID = folder.EntryID;
+            if (!isFirstTimeFolderSelect && folderSelectThread.IsAlive)
+            {
+                MapiUtil.cancelThreadGMS();
+                folderSelectThread.Join();
+            }
+            isFirstTimeFolderSelect = false;
+            folderSelectThread = new System.Threading.Thread(() => MapiUtil.OnFolderSelect(storeID, entryID));
+            folderSelectThread.Start();
         }
         private void adxOutlookEvents_ExplorerSelectionChange(object sender, object explorer)
         {
@@ -430,7 +468,7 @@ namespace jalmeto
                         }
                         else
                         {
-                            if (userupdating == false) continue;
+                            if (userupdating == true) continue;
                             DialogResult result = MessageBox.Show(addinModuleDialogRM.GetString("sUpdatesAvailableMsg"), addinModuleDialogRM.GetString("sUpdatesAvailableCaption"), MessageBoxButtons.YesNo);
 
                             if (result == DialogResult.Yes)
@@ -833,6 +871,7 @@ namespace jalmeto
             this.InstallUpdates = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.adxOutlookEvents = new AddinExpress.MSO.ADXOutlookAppEvents(this.components);
             this.adxBuiltInControl1 = new AddinExpress.MSO.ADXBuiltInControl(this.components);
+            this.adxOlFolderPage1 = new AddinExpress.MSO.ADXOlFolderPage(this.components);
             // 
             // galdalorRibbonTab
             // 
@@ -863,6 +902,7 @@ namespace jalmeto
             this.SharedFolders.ImageList = this.imageList1;
             this.SharedFolders.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.SharedFolders.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.SharedFolders.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SubscribeAccounts_OnClick);
             this.SharedFolders.Size = AddinExpress.MSO.ADXRibbonXControlSize.RibbonXControlSizeLarge;
             // 
             // imageList1
@@ -897,6 +937,7 @@ namespace jalmeto
             this.Settings.ImageList = this.imageList1;
             this.Settings.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.Settings.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.Settings.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.Settings_OnClick);
             // 
             // Share
             // 
@@ -906,6 +947,7 @@ namespace jalmeto
             this.Share.ImageList = this.imageList1;
             this.Share.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.Share.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.Share.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.Share_OnClick);
             // 
             // AccessButton
             // 
@@ -916,6 +958,7 @@ namespace jalmeto
             this.AccessButton.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.AccessButton.ParseMsoXmlTypeAs = ((AddinExpress.MSO.ADXParseMsoXmlTypeAs)(2));
             this.AccessButton.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.AccessButton.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.Access_OnClick);
             // 
             // GaldalorServerRibbonGroup
             // 
@@ -937,6 +980,7 @@ namespace jalmeto
             this.SyncAll.ImageList = this.imageList1;
             this.SyncAll.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.SyncAll.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.SyncAll.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SyncAll_OnClick);
             this.SyncAll.Size = AddinExpress.MSO.ADXRibbonXControlSize.RibbonXControlSizeLarge;
             // 
             // adxRibbonSeparator1
@@ -952,6 +996,7 @@ namespace jalmeto
             this.SyncMail.ImageList = this.imageList1;
             this.SyncMail.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.SyncMail.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.SyncMail.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SyncMail_OnClick);
             // 
             // SyncCollaboration
             // 
@@ -961,6 +1006,7 @@ namespace jalmeto
             this.SyncCollaboration.ImageList = this.imageList1;
             this.SyncCollaboration.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.SyncCollaboration.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.SyncCollaboration.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SyncCollaboration_OnClick);
             // 
             // SyncAB
             // 
@@ -970,6 +1016,7 @@ namespace jalmeto
             this.SyncAB.ImageList = this.imageList1;
             this.SyncAB.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.SyncAB.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.SyncAB.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.SyncAB_OnClick);
             // 
             // adxRibbonGroup1
             // 
@@ -991,6 +1038,7 @@ namespace jalmeto
             this.Help.ImageList = this.imageList1;
             this.Help.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.Help.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.Help.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.Help_OnClick);
             this.Help.Size = AddinExpress.MSO.ADXRibbonXControlSize.RibbonXControlSizeLarge;
             // 
             // adxRibbonSeparator3
@@ -1006,6 +1054,7 @@ namespace jalmeto
             this.LogErrors.ImageList = this.imageList1;
             this.LogErrors.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.LogErrors.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.LogErrors.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.LogErrors_OnClick);
             // 
             // About
             // 
@@ -1015,6 +1064,7 @@ namespace jalmeto
             this.About.ImageList = this.imageList1;
             this.About.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.About.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.About.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.About_OnClick);
             // 
             // InstallUpdates
             // 
@@ -1024,11 +1074,21 @@ namespace jalmeto
             this.InstallUpdates.ImageList = this.imageList1;
             this.InstallUpdates.ImageTransparentColor = System.Drawing.Color.Transparent;
             this.InstallUpdates.Ribbons = ((AddinExpress.MSO.ADXRibbons)(16777216L));
+            this.InstallUpdates.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.InstallUpdates_OnClick);
+            // 
+            // adxOutlookEvents
+            // 
+            this.adxOutlookEvents.ExplorerClose += new AddinExpress.MSO.ADXOlExplorer_EventHandler(this.adxOutlookEvents_ExplorerClose);
             // 
             // adxBuiltInControl1
             // 
             this.adxBuiltInControl1.CommandBar = null;
             this.adxBuiltInControl1.ControlTag = "f5d77d56-780c-42f4-9e33-0467123ea284";
+            // 
+            // adxOlFolderPage1
+            // 
+            resources.ApplyResources(this.adxOlFolderPage1, "adxOlFolderPage1");
+            this.adxOlFolderPage1.PageType = "jalmeto.folder_sync_page";
             // 
             // AddinModule
             // 
@@ -1036,6 +1096,7 @@ namespace jalmeto
             this.PageType = "jalmeto.options_page";
             this.RegisterForAllUsers = true;
             this.SupportedApps = ((AddinExpress.MSO.ADXOfficeHostApp)(4));
+            this.AddinBeginShutdown += new System.EventHandler(this.AddinModule_AddinBeginShutdown);
 
             
         }
