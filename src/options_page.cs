@@ -67,7 +67,7 @@ namespace jalmeto {
             Utils.LogMessage("21014 Options Page Load");
             if (application == null)
             {
-                application = System.Runtime.InteropServices.Marshal.GetActiveObject("Outlook.Application") as Microsoft.Office.Interop.Outlook.Application;
+                application = ((AddinModule)ADXAddinModule.CurrentInstance).OutlookApp as Microsoft.Office.Interop.Outlook.Application;
             }
 
             if (options == null) 
