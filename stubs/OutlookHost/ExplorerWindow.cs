@@ -45,6 +45,7 @@ namespace OutlookHost
             tools.AutoSize = true;
             tools.Controls.Add(NewButton("Options...", delegate { ShowOptions(); }));
             tools.Controls.Add(NewButton("Folder Properties...", delegate { ShowFolderProperties(); }));
+            tools.Controls.Add(NewButton("Exit", delegate { Close(); }));
             Controls.Add(tools);
 
             TabControl ribbon = new TabControl();

@@ -18,6 +18,8 @@ namespace OutlookHost
                 Register(Assembly.LoadFrom(args[1]), args[0] == "/register");
                 return 0;
             }
+            // An add-in's failure is reported, as Outlook does, rather than ending Outlook.
+            Application.ThreadException += (sender, e) => MessageBox.Show(e.Exception.Message, "Add-in error");
             OutlookApplication outlook = new OutlookApplication();
             outlook.Start();
             Application.Run(outlook.Explorer);

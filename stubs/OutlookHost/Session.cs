@@ -2,7 +2,6 @@
 // store holding an Inbox and a Calendar, and their items, kept in memory.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
