@@ -4,8 +4,8 @@
  * ~/.gmsmapi) and logs every engine and dialog call to gmsmapi.log there.
  *
  * One value per file, named "<prefix>.<id>[.<id>]": id bytes outside
- * [A-Za-z0-9_-] are written as %XX, and over-long names are replaced by a hash.
- * Nothing is cached; every call reads the files afresh.
+ * [A-Za-z0-9_-] are written as %XX. Nothing is cached; every call reads the
+ * files afresh.
  */
 #define _POSIX_C_SOURCE 200809L
 #include <dirent.h>
@@ -13,7 +13,6 @@
 #include <fcntl.h>
 #include <limits.h>
 #include <stdarg.h>
-#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -22,7 +21,6 @@
 
 #define EXPORT __attribute__((visibility("default")))
 #define OWNER_RIGHTS 479 /* rights of the store's owner */
-#define MAX_NAME 200     /* longest state file name before hashing */
 #define ENTRY_SEP '\x1e'
 #define FIELD_SEP '\x1f'
 
@@ -58,30 +56,16 @@ static void append_id(char *name, size_t *len, size_t cap, const char *id)
     name[*len] = '\0';
 }
 
-/* FNV-1a over s including its terminating NUL, so chained ids stay distinct. */
-static uint64_t fnv(uint64_t h, const char *s)
-{
-    for (const unsigned char *p = (const unsigned char *)s;; p++) {
-        h = (h ^ *p) * 0x100000001b3ULL;
-        if (!*p)
-            return h;
-    }
-}
-
 /* Path of the state file for prefix and ids (id2 may be NULL). */
 static int state_path(char *out, size_t n, const char *prefix, const char *id1, const char *id2)
 {
-    char name[MAX_NAME * 2];
+    char name[NAME_MAX];
     size_t len = (size_t)snprintf(name, sizeof name, "%s.", prefix);
     append_id(name, &len, sizeof name, nz(id1));
     if (id2) {
         name[len++] = '.';
         append_id(name, &len, sizeof name, id2);
     }
-    if (len > MAX_NAME) /* '#' is always escaped in ids, so hashed names cannot clash */
-        snprintf(name, sizeof name, "%s.#%016llx%016llx", prefix,
-                 (unsigned long long)fnv(fnv(0xcbf29ce484222325ULL, nz(id1)), nz(id2)),
-                 (unsigned long long)fnv(fnv(0x6c62272e07bb0142ULL, nz(id1)), nz(id2)));
     return dir_file(out, n, name);
 }
 
@@ -115,20 +99,14 @@ static int get_int(const char *prefix, const char *id1, const char *id2, int def
     return v;
 }
 
-/* Replaces the value atomically: writes a temp file, then renames it. */
 static void set_str(const char *prefix, const char *id1, const char *id2, const char *value)
 {
-    char path[PATH_MAX], tmp[PATH_MAX + 32];
-    if (state_path(path, sizeof path, prefix, id1, id2) != 0)
-        return;
-    char *slash = strrchr(path, '/');
-    snprintf(tmp, sizeof tmp, "%.*s/.tmp.%ld.%s", (int)(slash - path), path, (long)getpid(), slash + 1);
-    FILE *f = fopen(tmp, "wb");
+    char path[PATH_MAX];
+    FILE *f = state_path(path, sizeof path, prefix, id1, id2) == 0 ? fopen(path, "wb") : NULL;
     if (!f)
         return;
-    int ok = fputs(value, f) >= 0;
-    if (fclose(f) != 0 || !ok || rename(tmp, path) != 0)
-        unlink(tmp);
+    fputs(value, f);
+    fclose(f);
 }
 
 static void set_int(const char *prefix, const char *id1, const char *id2, int value)
@@ -138,17 +116,14 @@ static void set_int(const char *prefix, const char *id1, const char *id2, int va
     set_str(prefix, id1, id2, num);
 }
 
-/* Copies at most size-1 bytes (not splitting a UTF-8 sequence), always ending with '\0'. */
+/* Copies at most size-1 bytes, always ending with '\0'. */
 static void copy_out(char *buf, int size, const char *s)
 {
     size_t n = strlen(s);
     if (!buf || size <= 0)
         return;
-    if (n > (size_t)size - 1) {
+    if (n > (size_t)size - 1)
         n = (size_t)size - 1;
-        while (n > 0 && ((unsigned char)s[n] & 0xC0) == 0x80)
-            n--;
-    }
     memcpy(buf, s, n);
     buf[n] = '\0';
 }
@@ -167,9 +142,6 @@ static void log_call(const char *fmt, ...)
     va_start(ap, fmt);
     vsnprintf(line, (size_t)n + 1, fmt, ap);
     va_end(ap);
-    for (char *p = line; *p; p++)
-        if (*p == '\n' || *p == '\r')
-            *p = ' ';
     strcpy(line + n, "\n");
     int fd = dir_file(path, sizeof path, "gmsmapi.log") == 0
                  ? open(path, O_WRONLY | O_CREAT | O_APPEND, 0644) : -1;
