@@ -30,7 +30,7 @@ namespace OutlookHost
             itemList.HideSelection = false;
             itemList.Columns.Add("Subject", 300);
             itemList.Columns.Add("From", 200);
-            itemList.SelectedIndexChanged += delegate { Raise(e => e.RaiseExplorerSelectionChange(this)); };
+            itemList.SelectedIndexChanged += delegate { outlook.Raise(e => e.RaiseExplorerSelectionChange(this)); };
             itemList.ItemActivate += delegate { OpenSelectedItem(); };
             Controls.Add(itemList);
 
@@ -113,12 +113,6 @@ namespace OutlookHost
             return box;
         }
 
-        private void Raise(Action<ADXOutlookAppEvents> raise)
-        {
-            foreach (ADXOutlookAppEvents events in outlook.Components<ADXOutlookAppEvents>())
-                raise(events);
-        }
-
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
@@ -135,7 +129,7 @@ namespace OutlookHost
                 row.Tag = item;
                 itemList.Items.Add(row);
             }
-            Raise(e => e.RaiseExplorerFolderSwitch(this));
+            outlook.Raise(e => e.RaiseExplorerFolderSwitch(this));
         }
 
         /// <summary>

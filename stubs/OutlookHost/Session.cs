@@ -49,8 +49,7 @@ namespace OutlookHost
                                     Addins.Add(module);
                                 }
             Explorer = new ExplorerWindow(this);
-            foreach (ADXOutlookAppEvents events in Components<ADXOutlookAppEvents>())
-                events.RaiseMAPILogonComplete();
+            Raise(e => e.RaiseMAPILogonComplete());
         }
 
         /// <summary>
@@ -58,14 +57,20 @@ namespace OutlookHost
         /// </summary>
         public void Quit()
         {
-            foreach (ADXOutlookAppEvents events in Components<ADXOutlookAppEvents>())
-                events.RaiseExplorerClose(Explorer);
+            Raise(e => e.RaiseExplorerClose(Explorer));
             foreach (ADXAddinModule module in Addins)
             {
                 module.BeginShutdown();
                 module.Dispose();
             }
             Addins.Clear();
+        }
+
+        /// <summary>Raises an Outlook event through every loaded add-in's event component.</summary>
+        public void Raise(Action<ADXOutlookAppEvents> raise)
+        {
+            foreach (ADXOutlookAppEvents events in Components<ADXOutlookAppEvents>())
+                raise(events);
         }
 
         /// <summary>The components of type T in every loaded add-in.</summary>
