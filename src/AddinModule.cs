@@ -119,7 +119,7 @@ namespace jalmeto
         /// <summary>
         /// Reacts to a new selection, and acts only when exactly one item is selected. A mail item
         /// whose subject is exactly "Permission Request" (a case-sensitive match) is connected to
-        /// outlookItemEvents. Any object that is not a mail item is released at once. The selection
+        /// outlookItemEvents. Any other selected object is released at once. The selection
         /// is always released and OOM warnings turned back on in finally, even when a property read
         /// throws.
         /// </summary>
@@ -146,6 +146,8 @@ namespace jalmeto
                         {
                             outlookItemEvents.ConnectTo(selectedObject, true);
                         }
+                        else if (System.Runtime.InteropServices.Marshal.IsComObject(selectedObject))
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(selectedObject);
                     }
                     else
                     {
@@ -454,6 +456,8 @@ namespace jalmeto
                         request1.Method = WebRequestMethods.Ftp.GetDateTimestamp;
                         request1.Credentials = new NetworkCredential(username, password);
                         FtpWebResponse response1 = (FtpWebResponse)request1.GetResponse();
+                        DateTime remoteTime = response1.LastModified;
+                        response1.Close();
 
 
                         DateTime dt1 = System.IO.File.GetLastWriteTime(localFile);
@@ -461,7 +465,7 @@ namespace jalmeto
                         // The Exists test decides for a missing local copy, so a file never
                         // downloaded always takes the else branch. A copy whose time is equal to
                         // or later than the server's counts as current.
-                        if ((System.IO.File.Exists(localFile)) && (DateTime.Compare(dt1, response1.LastModified) >= 0))
+                        if ((System.IO.File.Exists(localFile)) && (DateTime.Compare(dt1, remoteTime) >= 0))
                         {
                             MessageBox.Show(addinModuleDialogRM.GetString("sUpatedVersionMsg") + " " + fileList[i].ToString());
 
