@@ -1,15 +1,5 @@
 using System;
 using System.IO;
-using System.IO.IsolatedStorage;
-using System.Net.NetworkInformation;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
-using System.Windows.Forms;
-using Desktop = Microsoft.Office.Interop.Outlook.OlMailRecipientType;
-using Outlook = Microsoft.Office.Interop.Outlook;
-using AddinExpress.MSO;
-using Microsoft.Office.Interop.Outlook;
 
 
 namespace jalmeto
