@@ -6,16 +6,10 @@ namespace jalmeto
 {
     internal static class Utils
     {
-        public static
-        void
-        LogMessage(
-          string
-            msg
-        )
+        public static void LogMessage(string msg)
         {
             string pUSER_CFG_PATH =
-              Environment.GetFolderPath(
-                Environment.SpecialFolder.ApplicationData) + "\\Dorvizo\\GMS Outlook Addin";
+              Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Dorvizo\\GMS Outlook Addin";
 
             string pLOG_FILENAME = pUSER_CFG_PATH + "\\" + "log.txt";
 
@@ -32,11 +26,8 @@ namespace jalmeto
             }
 
             // Add a timestamp to each line for diagnostics
-            var pTimedMessage =
-              string.Format(
-                "{0:dd MMM yyyy HH:mm:ss.fff}",
-                DateTime.Now);
-            var pMsg = string.Format("{0} {1}", pTimedMessage, msg);
+            var pTimestamp = string.Format("{0:dd MMM yyyy HH:mm:ss.fff}", DateTime.Now);
+            var pMsg = string.Format("{0} {1}", pTimestamp, msg);
             try
             {
                 var pWorkFile = new StreamWriter(pLOG_FILENAME, true);
