@@ -192,8 +192,8 @@ namespace jalmeto
 
             if (userupdating == true)
             {
-                WindowsPrincipal pricipal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
-                bool hasAdministrativeRight = pricipal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
+                WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
+                bool hasAdministrativeRight = principal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
 
                 // Runs only after InstallUpdates_OnClick has set userupdating.
                 RunElevated();
@@ -369,8 +369,8 @@ namespace jalmeto
         /// </summary>
         private void InstallUpdates_OnClick(object sender, IRibbonControl control, bool pressed)
         {
-            string assemblyFolder = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
-            string strAssemblyPath = new System.Uri(assemblyFolder).LocalPath;
+            string assemblyCodeBase = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
+            string strAssemblyPath = new System.Uri(assemblyCodeBase).LocalPath;
             string strAssemblyDir = Path.GetDirectoryName(strAssemblyPath);
             string configFile = Path.Combine(strAssemblyDir, "config.txt");
             string line = "";
@@ -447,22 +447,22 @@ namespace jalmeto
                         string localFile = localappdata + "\\GALDALOR\\MAPI\\Updates\\" + fileList[i].ToString();
 
 
-                        FtpWebRequest request1 = (FtpWebRequest)WebRequest.Create(remoteFile);
+                        FtpWebRequest timestampRequest = (FtpWebRequest)WebRequest.Create(remoteFile);
                         // Asks the server for the file's modification time, which is compared
                         // below with the local last-write time.
-                        request1.Method = WebRequestMethods.Ftp.GetDateTimestamp;
-                        request1.Credentials = new NetworkCredential(username, password);
-                        FtpWebResponse response1 = (FtpWebResponse)request1.GetResponse();
-                        DateTime remoteTime = response1.LastModified;
-                        response1.Close();
+                        timestampRequest.Method = WebRequestMethods.Ftp.GetDateTimestamp;
+                        timestampRequest.Credentials = new NetworkCredential(username, password);
+                        FtpWebResponse timestampResponse = (FtpWebResponse)timestampRequest.GetResponse();
+                        DateTime remoteTime = timestampResponse.LastModified;
+                        timestampResponse.Close();
 
 
-                        DateTime dt1 = System.IO.File.GetLastWriteTime(localFile);
+                        DateTime localTime = System.IO.File.GetLastWriteTime(localFile);
 
                         // The Exists test decides for a missing local copy, so a file never
                         // downloaded always takes the else branch. A copy whose time is equal to
                         // or later than the server's counts as current.
-                        if ((System.IO.File.Exists(localFile)) && (DateTime.Compare(dt1, remoteTime) >= 0))
+                        if ((System.IO.File.Exists(localFile)) && (DateTime.Compare(localTime, remoteTime) >= 0))
                         {
                             MessageBox.Show(addinModuleDialogRM.GetString("sUpatedVersionMsg") + " " + fileList[i].ToString());
 
@@ -510,10 +510,10 @@ namespace jalmeto
         /// </summary>
         private void Share_OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
         {
-            PermissionDialog resource = new PermissionDialog();
-            resource.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            PermissionDialog permissionDialog = new PermissionDialog();
+            permissionDialog.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 
-            resource.Show();
+            permissionDialog.Show();
 
         }
 
