@@ -10,7 +10,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using System.Security.Principal;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -192,9 +191,6 @@ namespace jalmeto
 
             if (userupdating == true)
             {
-                WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
-                bool hasAdministrativeRight = principal.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
-
                 // Runs only after InstallUpdates_OnClick has set userupdating.
                 RunElevated();
                 userupdating = false;
@@ -339,11 +335,10 @@ namespace jalmeto
             proc.Verb = "runas";   //This is what causes the UAC dialog box to appear            
 
             Assembly currentAssem = System.Reflection.Assembly.GetExecutingAssembly();
-            string dllPath = currentAssem.Location;
             // CodeBase is a file URI; Uri.LocalPath turns it into a plain path, so
             // GetDirectoryName gets a real folder.
             Uri uri = new Uri(currentAssem.CodeBase);
-            string path = System.IO.Path.GetDirectoryName(uri.LocalPath.ToString());
+            string path = System.IO.Path.GetDirectoryName(uri.LocalPath);
             proc.WorkingDirectory = path;
 
             proc.FileName = System.IO.Path.Combine(proc.WorkingDirectory, "upgrade.exe");
@@ -353,7 +348,7 @@ namespace jalmeto
                 Process.Start(proc);
 
             }
-            catch (System.ComponentModel.Win32Exception ex)
+            catch (System.ComponentModel.Win32Exception)
             {
                 //Cancelled without UAC privileges
                 MessageBox.Show(addinModuleDialogRM.GetString("sUACcancelMsg"), addinModuleDialogRM.GetString("sUACcancelCaption"));
@@ -410,7 +405,6 @@ namespace jalmeto
                 request.UsePassive = true;
 
                 FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                StreamReader readStream = new StreamReader(response.GetResponseStream());
 
                 List<string> fileList = new List<string>();
                 string data = null;
@@ -443,8 +437,8 @@ namespace jalmeto
                         // get local file date
 
                         string localappdata = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                        string remoteFile = hostname + fileList[i].ToString();
-                        string localFile = localappdata + "\\GALDALOR\\MAPI\\Updates\\" + fileList[i].ToString();
+                        string remoteFile = hostname + fileList[i];
+                        string localFile = localappdata + "\\GALDALOR\\MAPI\\Updates\\" + fileList[i];
 
 
                         FtpWebRequest timestampRequest = (FtpWebRequest)WebRequest.Create(remoteFile);
@@ -464,7 +458,7 @@ namespace jalmeto
                         // or later than the server's counts as current.
                         if ((System.IO.File.Exists(localFile)) && (DateTime.Compare(localTime, remoteTime) >= 0))
                         {
-                            MessageBox.Show(addinModuleDialogRM.GetString("sUpatedVersionMsg") + " " + fileList[i].ToString());
+                            MessageBox.Show(addinModuleDialogRM.GetString("sUpatedVersionMsg") + " " + fileList[i]);
 
                         }
                         else
