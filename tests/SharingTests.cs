@@ -44,7 +44,7 @@ namespace Tests
 
                 list.Items[0].Selected = true;
                 Outlook.Click(share, "Remove");
-                Assert.Equal(0, list.Items.Count);
+                Assert.Empty(list.Items);
                 Assert.Equal("", outlook.AccessList(outlook.Select("Inbox")));
             }
         }
